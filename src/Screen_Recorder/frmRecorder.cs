@@ -84,8 +84,8 @@ namespace Screen_Recorder
             w = w_;
             h = h_;
 
-            // A global mouse hook is installed per instance and removed only in
-            // frmRecorder_FormClosed.
+            // A global mouse hook is installed per instance and removed, with the action handler,
+            // only in frmRecorder_FormClosed.
             mh = new global::Classes.MouseHook();
             mh.SetHook();
             mh.MouseMoveEvent += Mh_MouseMoveEvent;
@@ -394,6 +394,7 @@ namespace Screen_Recorder
         private void frmRecorder_FormClosed(object sender, FormClosedEventArgs e)
         {
             mh.UnHook();
+            ProcessActions.OnNewAction -= ProcessActions_OnNewAction;
         }
 
         private void CloseThis()
@@ -463,6 +464,7 @@ namespace Screen_Recorder
             // save.
             paused = true;
             recording = false;
+            recorder?.Pause();
         }
 
         /// <summary>
@@ -470,7 +472,10 @@ namespace Screen_Recorder
         /// </summary>
         private void resume()
         {
+            if (paused)
+                recording = true;
             paused = false;
+            recorder?.Resume();
         }
 
         /// <summary>
