@@ -12,7 +12,7 @@ namespace BrireRa_MKeyBoardEditor
         private const int EdgeWidth = 8;
         private readonly Control control;
         private Point grab;
-        private Rectangle grabBounds;
+        private Size grabSize;
         private bool resizeWidth, resizeHeight;
 
         public ResizeableControl(Control control)
@@ -24,8 +24,8 @@ namespace BrireRa_MKeyBoardEditor
 
         private void Control_MouseDown(object sender, MouseEventArgs e)
         {
-            grab = Control.MousePosition;
-            grabBounds = control.Bounds;
+            grab = e.Location;
+            grabSize = control.Size;
             resizeWidth = e.X >= control.Width - EdgeWidth;
             resizeHeight = e.Y >= control.Height - EdgeWidth;
         }
@@ -38,11 +38,11 @@ namespace BrireRa_MKeyBoardEditor
                 control.Cursor = right && bottom ? Cursors.SizeNWSE : right ? Cursors.SizeWE : bottom ? Cursors.SizeNS : Cursors.SizeAll;
                 return;
             }
-            int dx = Control.MousePosition.X - grab.X, dy = Control.MousePosition.Y - grab.Y;
+            int dx = e.X - grab.X, dy = e.Y - grab.Y;
             if (resizeWidth || resizeHeight)
-                control.Size = new Size(grabBounds.Width + (resizeWidth ? dx : 0), grabBounds.Height + (resizeHeight ? dy : 0));
+                control.Size = new Size(grabSize.Width + (resizeWidth ? dx : 0), grabSize.Height + (resizeHeight ? dy : 0));
             else
-                control.Location = new Point(grabBounds.X + dx, grabBounds.Y + dy);
+                control.Location = new Point(control.Left + dx, control.Top + dy);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace FreeVideoRecorder
             ProcessStatus.OnNewStatus += Console.WriteLine;
             OpenOverlay().FormClosed += ExitWhenLastClosed;
 
-            SynchronizationContext ui = SynchronizationContext.Current;
+            SynchronizationContext ui = new WindowsFormsSynchronizationContext();
             new Thread(() => {
                 string line;
                 while ((line = Console.ReadLine()) != null)
