@@ -84,8 +84,8 @@ namespace Screen_Recorder
             w = w_;
             h = h_;
 
-            // A global mouse hook is installed per instance and removed, with the action handler,
-            // only in frmRecorder_FormClosed.
+            // A global mouse hook is installed per instance and removed only in
+            // frmRecorder_FormClosed.
             mh = new global::Classes.MouseHook();
             mh.SetHook();
             mh.MouseMoveEvent += Mh_MouseMoveEvent;

@@ -57,30 +57,42 @@ namespace FreeVideoRecorder.Tests
 
         protected static void Act(string action) => Run(() => { Program.Act(action); return 0; });
 
-        /// <summary>Opens the overlay at the saved place and size, as the start does, once the window manager has placed it.</summary>
+        /// <summary>
+        /// Opens the overlay at the saved place and size, as the start does, once the window manager has placed it.
+        /// Mono now and then keeps the place a new window had before the window manager framed it, (0, 0), though
+        /// the window stands where it should: such an overlay is opened again.
+        /// </summary>
         protected static Form Open(int x, int y, int width, int height)
         {
             lock (Statuses) Statuses.Clear();
-            Form overlay = Run(() => {
-                Settings.Default.lastSnipPoint = new Point(x, y);
-                Settings.Default.lastSnipSize = new Size(width, height);
-                return (Form)Program.OpenOverlay();
-            });
-            Until(() => overlay.Bounds == new Rectangle(x, y, width, height));
-            Thread.Sleep(200);
-            return overlay;
+            for (int attempt = 1; ; attempt++)
+            {
+                Form overlay = Run(() => {
+                    Settings.Default.lastSnipPoint = new Point(x, y);
+                    Settings.Default.lastSnipSize = new Size(width, height);
+                    return (Form)Program.OpenOverlay();
+                });
+                Stopwatch watch = Stopwatch.StartNew();
+                while (Run(() => overlay.Bounds) != new Rectangle(x, y, width, height) && watch.Elapsed.TotalSeconds < 2)
+                    Thread.Sleep(50);
+                Thread.Sleep(200);
+                if (Run(() => overlay.Bounds) == new Rectangle(x, y, width, height))
+                    return overlay;
+                Assert.True(attempt < 3, "the overlay did not open at its place");
+                Run(() => { overlay.Close(); return 0; });
+            }
         }
 
         protected static Control Find(Control parent, string name) => Run(() => parent.Controls.Find(name, true)[0]);
 
         protected static Form OpenForm(string name) => Run(() => Application.OpenForms[name]);
 
-        protected static void Until(Func<bool> condition, int seconds = 10)
+        protected static void Until(Func<bool> condition)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!Run(condition))
             {
-                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out");
+                Assert.True(watch.Elapsed.TotalSeconds < 10, "timed out");
                 Thread.Sleep(50);
             }
         }

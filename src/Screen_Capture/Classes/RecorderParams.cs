@@ -14,12 +14,12 @@ namespace Screen_Capture.Classes
     {
         /// <param name="region">The recorded region in screen pixels.</param>
         /// <param name="scale">Device pixels per screen pixel: the region is multiplied by it.</param>
-        public RecorderParams(string filename, int FrameRate, FourCC Encoder, int Quality, Rectangle region, int scale)
+        public RecorderParams(string fileName, int framesPerSecond, FourCC codec, int quality, Rectangle region, int scale)
         {
-            FileName = filename;
-            FramesPerSecond = FrameRate;
-            Codec = Encoder;
-            this.Quality = Quality;
+            FileName = fileName;
+            FramesPerSecond = framesPerSecond;
+            Codec = codec;
+            Quality = quality;
             Region = new Rectangle(region.X * scale, region.Y * scale, region.Width * scale, region.Height * scale);
         }
 
