@@ -1,4 +1,7 @@
 using FreeVideoRecorder.Properties;
+using FreeVideoRecorder.temp.Forms.Test_Camera_Connection;
+using System;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using Xunit;
@@ -38,6 +41,16 @@ namespace FreeVideoRecorder.Tests
         }
 
         [Fact]
+        public void A_closed_overlay_takes_no_more_actions()
+        {
+            Form closed = Open(150, 100, 300, 200);
+            Act("Close:");
+            Open(150, 100, 300, 200);
+            Act("Camera On:");
+            Assert.Empty(Run(() => closed.Controls.OfType<CameraAForge>().ToList()));
+        }
+
+        [Fact]
         public void Resize_custom_restores_the_saved_size()
         {
             Form overlay = Open(150, 100, 300, 200);
@@ -73,6 +86,19 @@ namespace FreeVideoRecorder.Tests
             Form overlay = Open(150, 100, 300, 200);
             Xdotool("mousemove 300 250 mousedown 1 sleep 0.2 mousemove 350 290 sleep 0.2 mouseup 1");
             Until(() => overlay.Location == new Point(200, 140));
+        }
+
+        [Fact]
+        public void The_border_runs_while_recording()
+        {
+            Form overlay = Open(150, 100, 300, 200);
+            Point top = Run(() => overlay.PointToScreen(new Point(40, 1)));
+            Func<string> border = () => string.Join(",", Enumerable.Range(0, 30).Select(i => ScreenPixel(new Point(top.X + i, top.Y)).ToArgb()));
+
+            Act("Start Recording:");
+            string before = border();
+            Until(() => border() != before);
+            Act("Close:");
         }
     }
 }
