@@ -91,7 +91,7 @@ namespace Screen_Recorder
             mh.MouseMoveEvent += Mh_MouseMoveEvent;
             ProcessActions.OnNewAction += ProcessActions_OnNewAction;
 
-            animationTimer = new System.Windows.Forms.Timer();
+            animationTimer = new System.Windows.Forms.Timer(components);
             animationTimer.Interval = 40; // Adjust for speed of the animation
             animationTimer.Tick += AnimationTimer_Tick;
         }
@@ -232,9 +232,9 @@ namespace Screen_Recorder
         /// <param name="m"></param>
         protected override void WndProc(ref Message m)
         {
-            // While recording, every system command is swallowed, including move, size and close
-            // from the system menu.
-            if (recording && m.Msg == WM_SYSCOMMAND)
+            // While recording or paused, every system command is swallowed, including move, size
+            // and close from the system menu.
+            if ((recording || paused) && m.Msg == WM_SYSCOMMAND)
                 return;
 
             const Int32 WM_MOUSEACTIVATE = 0x21;
@@ -269,7 +269,7 @@ namespace Screen_Recorder
                 base.WndProc(ref m);
                 if ((int)m.Result == HTCLIENT)
                 {
-                    Point screenPoint = new Point(m.LParam.ToInt32());
+                    Point screenPoint = new Point(unchecked((int)m.LParam.ToInt64()));
                     Point clientPoint = this.PointToClient(screenPoint);
                     if (clientPoint.Y <= _captionHeight)
                     {
@@ -365,7 +365,7 @@ namespace Screen_Recorder
             {
                 // Called from the hotkey on the UI thread, so StopRecording runs synchronously
                 // here before the close statuses are sent.
-                if (recording)
+                if (recording || paused)
                     StopRecording();
                 ProcessStatus.HandleStatus("stop");
                 ProcessStatus.HandleStatus("Close:");
@@ -401,9 +401,9 @@ namespace Screen_Recorder
         {
             try
             {
-                // When closed while recording, the capture is discarded: the recorder is disposed
-                // and its temp file deleted without the save step.
-                if (recording)
+                // When closed while recording or paused, the capture is discarded: the recorder is
+                // disposed and its temp file deleted without the save step.
+                if (recording || paused)
                 {
                     recorder.Dispose();
                     File.Delete(recordingfile);

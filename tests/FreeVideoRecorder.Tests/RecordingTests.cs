@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -74,8 +75,10 @@ namespace FreeVideoRecorder.Tests
             File.Delete(saved);
         }
 
-        [Fact]
-        public void Close_while_recording_deletes_the_recording()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Close_while_recording_or_paused_deletes_the_recording(bool paused)
         {
             string[] before = TempRecordings();
             Form overlay = Open(100, 80, 300, 200);
@@ -83,6 +86,8 @@ namespace FreeVideoRecorder.Tests
             Until(() => TempRecordings().Length > before.Length);
             string recording = TempRecordings().Except(before).Single();
             Until(() => new FileInfo(recording).Length > 0);
+            if (paused)
+                Act("Pause Recording:");
 
             Act("Close:");
 
@@ -106,9 +111,15 @@ namespace FreeVideoRecorder.Tests
         {
             string video = Path.Combine(Path.GetTempPath(), "two seconds.avi"), text = Path.GetTempFileName();
             Process.Start(new ProcessStartInfo("ffmpeg", $"-y -v error -f lavfi -i testsrc=rate=10 -t 2 \"{video}\"") { UseShellExecute = false }).WaitForExit();
+            // ffmpeg prints this one's long description to standard error, more than a pipe holds.
+            string described = Path.Combine(Path.GetTempPath(), "described.mkv"), description = string.Join("\n", Enumerable.Repeat("a line of the description", 2000));
+            Process.Start(new ProcessStartInfo("ffmpeg", $"-y -v error -f lavfi -i testsrc=rate=10 -t 2 -metadata comment=\"{description}\" \"{described}\"") { UseShellExecute = false }).WaitForExit();
             string ffmpeg = Path.Combine(Application.StartupPath, "ffmpeg.exe");
 
             Assert.Equal(new Dictionary<bool, double> { [true] = 2000 }, new FFMpeg().getMilliSeconds(video).Result);
+            Task<Dictionary<bool, double>> describedLength = Task.Run(() => new FFMpeg().getMilliSeconds(described));
+            Assert.True(describedLength.Wait(10000));
+            Assert.Equal(new Dictionary<bool, double> { [true] = 2000 }, describedLength.Result);
             Assert.Empty(new FFMpeg().getMilliSeconds(text).Result);
             File.Move(ffmpeg, ffmpeg + ".away");
             try

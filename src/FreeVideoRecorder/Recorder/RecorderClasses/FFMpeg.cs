@@ -20,7 +20,7 @@ namespace FreeVideoRecorder.Recorder.RecorderClasses
             try
             {
 
-                Process p = new Process()
+                using (Process p = new Process()
                 {
                     StartInfo = new ProcessStartInfo()
                     {
@@ -31,35 +31,41 @@ namespace FreeVideoRecorder.Recorder.RecorderClasses
                         RedirectStandardError = true,
                         CreateNoWindow = true
                     }
-                };
-                p.Start();
-
-                string read;
-                while ((read = p.StandardOutput.ReadLine()) != null)
+                })
                 {
-                    if (read.Trim().StartsWith("Duration:"))
-                    {
-                        // For example, "Duration: 00:01:30.50, start: 0.000000" keeps
-                        // "00:01:30.50", which gives 90500 ms.
-                        milliseconds = TimeSpan.Parse(read.Trim().Split(',')[0].Replace("Duration: ", "").Trim()).TotalMilliseconds;
-                        result.Add(true, milliseconds);
-                        break;
-                    }
-                }
+                    p.Start();
+                    // Standard error is read while standard output is, so that neither pipe fills and
+                    // stalls ffmpeg.
+                    Task<string> error = p.StandardError.ReadToEndAsync();
 
-                // ffmpeg prints input details to standard error, so the duration is normally found
-                // in this loop.
-                while ((read = p.StandardError.ReadLine()) != null)
-                {
-                    if (read.Trim().StartsWith("Duration:"))
+                    string read;
+                    while ((read = p.StandardOutput.ReadLine()) != null)
                     {
-                        milliseconds = TimeSpan.Parse(read.Trim().Split(',')[0].Replace("Duration: ", "").Trim()).TotalMilliseconds;
-                        result.Add(true, milliseconds);
-                        break;
+                        if (read.Trim().StartsWith("Duration:"))
+                        {
+                            // For example, "Duration: 00:01:30.50, start: 0.000000" keeps
+                            // "00:01:30.50", which gives 90500 ms.
+                            milliseconds = TimeSpan.Parse(read.Trim().Split(',')[0].Replace("Duration: ", "").Trim()).TotalMilliseconds;
+                            result.Add(true, milliseconds);
+                            break;
+                        }
                     }
-                }
 
-                p.WaitForExit();
+                    // ffmpeg prints input details to standard error, so the duration is normally found
+                    // in this loop.
+                    StringReader errorReader = new StringReader(await error);
+                    while ((read = errorReader.ReadLine()) != null)
+                    {
+                        if (read.Trim().StartsWith("Duration:"))
+                        {
+                            milliseconds = TimeSpan.Parse(read.Trim().Split(',')[0].Replace("Duration: ", "").Trim()).TotalMilliseconds;
+                            result.Add(true, milliseconds);
+                            break;
+                        }
+                    }
+
+                    p.WaitForExit();
+                }
             }
             catch (Exception)
             {
