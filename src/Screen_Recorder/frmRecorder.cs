@@ -59,7 +59,7 @@ namespace Screen_Recorder
         Guid guid;
         string recordingfile;
         Thread recordingThread;
-        Thread stoprRecordingThread;
+        Thread stopRecordingThread;
 
         int x, y, w, h;
 
@@ -71,7 +71,7 @@ namespace Screen_Recorder
         private float dashOffset = 0;
 
         private System.ComponentModel.IContainer components;
-        private FormDragPanel mainRecrdingPanel;
+        private FormDragPanel mainRecordingPanel;
         private System.Windows.Forms.PictureBox btnMover;
         private System.Windows.Forms.Timer frameCaptureTimer;
         private System.Windows.Forms.Label label1;
@@ -158,8 +158,8 @@ namespace Screen_Recorder
                     pause();
                     break;
                 case "Stop Recording":
-                    stoprRecordingThread = new Thread(new ThreadStart(() => StopRecording()));
-                    stoprRecordingThread.Start();
+                    stopRecordingThread = new Thread(new ThreadStart(() => StopRecording()));
+                    stopRecordingThread.Start();
                     break;
                 case "Resize Full":
                     this.WindowState = FormWindowState.Maximized;
@@ -334,7 +334,7 @@ namespace Screen_Recorder
              // Both the form and the panel are invalidated, so the corners and border repaint at
              // the new size rather than leaving stale edges.
              Invalidate();
-            mainRecrdingPanel.Invalidate();
+            mainRecordingPanel.Invalidate();
         }
 
         private void frmRecorder_Load(object sender, EventArgs e)
@@ -381,12 +381,12 @@ namespace Screen_Recorder
         {
         }
 
-        private void mainRecrdingPanel_MouseEnter(object sender, EventArgs e)
+        private void mainRecordingPanel_MouseEnter(object sender, EventArgs e)
         {
             if (!recording)
                 btnMover.Show();
         }
-        private void mainRecrdingPanel_MouseLeave(object sender, EventArgs e)
+        private void mainRecordingPanel_MouseLeave(object sender, EventArgs e)
         {
             btnMover.Hide();
         }
@@ -573,8 +573,8 @@ namespace Screen_Recorder
                     recordingThread.Abort();
             } catch {};
             try {
-                if (stoprRecordingThread.IsAlive == true)
-                    stoprRecordingThread.Abort();
+                if (stopRecordingThread.IsAlive == true)
+                    stopRecordingThread.Abort();
             } catch { };
 
             try
@@ -603,10 +603,10 @@ namespace Screen_Recorder
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmRecorder));
             this.frameCaptureTimer = new System.Windows.Forms.Timer(this.components);
-            this.mainRecrdingPanel = new FormDragPanel();
+            this.mainRecordingPanel = new FormDragPanel();
             this.label1 = new System.Windows.Forms.Label();
             this.btnMover = new System.Windows.Forms.PictureBox();
-            this.mainRecrdingPanel.SuspendLayout();
+            this.mainRecordingPanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.btnMover)).BeginInit();
             this.SuspendLayout();
             //
@@ -614,18 +614,18 @@ namespace Screen_Recorder
             //
             this.frameCaptureTimer.Interval = 1000;
             //
-            // mainRecrdingPanel
+            // mainRecordingPanel
             //
-            this.mainRecrdingPanel.BackColor = System.Drawing.Color.Magenta;
-            this.mainRecrdingPanel.Controls.Add(this.label1);
-            this.mainRecrdingPanel.Controls.Add(this.btnMover);
-            this.mainRecrdingPanel.Dock = DockStyle.Fill;
-            this.mainRecrdingPanel.Location = new System.Drawing.Point(4, 4);
-            this.mainRecrdingPanel.Name = "mainRecrdingPanel";
-            this.mainRecrdingPanel.Size = new System.Drawing.Size(45, 43);
-            this.mainRecrdingPanel.TabIndex = 3;
-            this.mainRecrdingPanel.MouseEnter += new System.EventHandler(this.mainRecrdingPanel_MouseEnter);
-            this.mainRecrdingPanel.MouseLeave += new System.EventHandler(this.mainRecrdingPanel_MouseLeave);
+            this.mainRecordingPanel.BackColor = System.Drawing.Color.Magenta;
+            this.mainRecordingPanel.Controls.Add(this.label1);
+            this.mainRecordingPanel.Controls.Add(this.btnMover);
+            this.mainRecordingPanel.Dock = DockStyle.Fill;
+            this.mainRecordingPanel.Location = new System.Drawing.Point(4, 4);
+            this.mainRecordingPanel.Name = "mainRecordingPanel";
+            this.mainRecordingPanel.Size = new System.Drawing.Size(45, 43);
+            this.mainRecordingPanel.TabIndex = 3;
+            this.mainRecordingPanel.MouseEnter += new System.EventHandler(this.mainRecordingPanel_MouseEnter);
+            this.mainRecordingPanel.MouseLeave += new System.EventHandler(this.mainRecordingPanel_MouseLeave);
             //
             // label1
             //
@@ -658,7 +658,7 @@ namespace Screen_Recorder
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.Color.Magenta;
             this.ClientSize = new System.Drawing.Size(53, 51);
-            this.Controls.Add(this.mainRecrdingPanel);
+            this.Controls.Add(this.mainRecordingPanel);
             this.DoubleBuffered = true;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
@@ -676,8 +676,8 @@ namespace Screen_Recorder
             this.ResizeEnd += new System.EventHandler(this.frmRecorder_ResizeEnd);
             this.Move += new System.EventHandler(this.frmRecorder_Move);
             this.Resize += new System.EventHandler(this.frmRecorder_Resize);
-            this.mainRecrdingPanel.ResumeLayout(false);
-            this.mainRecrdingPanel.PerformLayout();
+            this.mainRecordingPanel.ResumeLayout(false);
+            this.mainRecordingPanel.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.btnMover)).EndInit();
             this.ResumeLayout(false);
         }
@@ -695,24 +695,24 @@ namespace Screen_Recorder
                 // has read the control sizes.
                 this.Invoke(new MethodInvoker(delegate {
                     // Sizing Check
-                    WriteLog($"Actual wxh: {mainRecrdingPanel.Size.Width}x{mainRecrdingPanel.Size.Height}");
-                    WriteLog($"Bound wxh: {mainRecrdingPanel.Bounds.Size.Width}x{mainRecrdingPanel.Bounds.Size.Height}");
+                    WriteLog($"Actual wxh: {mainRecordingPanel.Size.Width}x{mainRecordingPanel.Size.Height}");
+                    WriteLog($"Bound wxh: {mainRecordingPanel.Bounds.Size.Width}x{mainRecordingPanel.Bounds.Size.Height}");
                     WriteLog($"Form wxh: {this.Size.Width}x{this.Size.Height}");
 
-                    // mainRecrdingPanel.Location is in client coordinates and is converted to
+                    // mainRecordingPanel.Location is in client coordinates and is converted to
                     // screen coordinates for capture. The form's padding of 4 places it inside the
                     // drawn border.
-                    rect = new Rectangle(this.PointToScreen(mainRecrdingPanel.Location), getRecordingSize());
+                    rect = new Rectangle(this.PointToScreen(mainRecordingPanel.Location), getRecordingSize());
                 }));
             }
             else
             {
                 // Sizing Check
-                WriteLog($"Actual wxh: {mainRecrdingPanel.Size.Width}x{mainRecrdingPanel.Size.Height}");
-                WriteLog($"Bound wxh: {mainRecrdingPanel.Bounds.Size.Width}x{mainRecrdingPanel.Bounds.Size.Height}");
+                WriteLog($"Actual wxh: {mainRecordingPanel.Size.Width}x{mainRecordingPanel.Size.Height}");
+                WriteLog($"Bound wxh: {mainRecordingPanel.Bounds.Size.Width}x{mainRecordingPanel.Bounds.Size.Height}");
                 WriteLog($"Form wxh: {this.Size.Width}x{this.Size.Height}");
 
-                rect = new Rectangle(this.PointToScreen(mainRecrdingPanel.Location), getRecordingSize());
+                rect = new Rectangle(this.PointToScreen(mainRecordingPanel.Location), getRecordingSize());
             }
             return rect;
         }
@@ -727,8 +727,8 @@ namespace Screen_Recorder
             // The captured region can therefore extend one pixel past the panel.
             return new Size()
             {
-                Height = (mainRecrdingPanel.Bounds.Size.Height % 2 == 0) ? mainRecrdingPanel.Bounds.Size.Height : mainRecrdingPanel.Bounds.Size.Height + 1,
-                Width = (mainRecrdingPanel.Bounds.Size.Width % 2 == 0) ? mainRecrdingPanel.Bounds.Size.Width : mainRecrdingPanel.Bounds.Size.Width + 1
+                Height = (mainRecordingPanel.Bounds.Size.Height % 2 == 0) ? mainRecordingPanel.Bounds.Size.Height : mainRecordingPanel.Bounds.Size.Height + 1,
+                Width = (mainRecordingPanel.Bounds.Size.Width % 2 == 0) ? mainRecordingPanel.Bounds.Size.Width : mainRecordingPanel.Bounds.Size.Width + 1
             };
         }
 

@@ -35,7 +35,7 @@ namespace FreeVideoRecorder.Tests
         public void Start_then_stop_records_the_region_and_offers_the_recording_for_saving()
         {
             Form overlay = Open(100, 80, 300, 200);
-            System.Drawing.Size region = Find(overlay, "mainRecrdingPanel").Size;
+            System.Drawing.Size region = Find(overlay, "mainRecordingPanel").Size;
             Act("Start Recording:");
             Thread.Sleep(1500);
             Act("Stop Recording:");
