@@ -217,7 +217,7 @@ namespace Screen_Recorder
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void pictureBox1_MouseDown(object sender, MouseEventArgs e)
+        private void btnMover_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -346,7 +346,7 @@ namespace Screen_Recorder
             {
                 // Uses the key stored in settings. If registration fails, for example because the
                 // combination is already taken, it is only logged and the form still opens.
-                HotkeyManager.Current.AddOrReplace("HotkeyRecorder", (Keys)FreeVideoRecorder.Properties.Settings.Default.hotkey, OnHotkey2Pressed);
+                HotkeyManager.Current.AddOrReplace("HotkeyRecorder", (Keys)FreeVideoRecorder.Properties.Settings.Default.hotkey, OnHotkeyPressed);
             }
             catch (Exception ex2)
             {
@@ -359,7 +359,7 @@ namespace Screen_Recorder
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void OnHotkey2Pressed(object sender, HotkeyEventArgs e)
+        private void OnHotkeyPressed(object sender, HotkeyEventArgs e)
         {
             try
             {
@@ -650,7 +650,7 @@ namespace Screen_Recorder
             this.btnMover.SizeMode = PictureBoxSizeMode.AutoSize;
             this.btnMover.TabIndex = 2;
             this.btnMover.TabStop = false;
-            this.btnMover.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseDown);
+            this.btnMover.MouseDown += new System.Windows.Forms.MouseEventHandler(this.btnMover_MouseDown);
             //
             // frmRecorder
             //
