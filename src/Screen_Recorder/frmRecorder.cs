@@ -47,8 +47,8 @@ namespace Screen_Recorder
         public static extern bool ReleaseCapture();
 
         private Color borderColor = Color.Lime;
-        private int borderWidth = 4;  // Increase width to 4 pixels
-        private DashStyle borderDashStyle = DashStyle.Dash;  // Set to dashed style
+        private int borderWidth = 4;
+        private DashStyle borderDashStyle = DashStyle.Dash;
         private int dashLength = 15;   // Length of the dash
         private int dashSpace = 7;    // Space between dashes
 
@@ -147,7 +147,7 @@ namespace Screen_Recorder
                     btnMover.Visible = false;
                     // The recorder is built on a worker thread. Any UI access inside
                     // StartRecording is marshalled with Invoke.
-                    recordingThread = new Thread(new ThreadStart(() => StartRecording())); ;
+                    recordingThread = new Thread(new ThreadStart(() => StartRecording()));
                     recordingThread.Start();
 
                     break;
@@ -348,9 +348,9 @@ namespace Screen_Recorder
                 // combination is already taken, it is only logged and the form still opens.
                 HotkeyManager.Current.AddOrReplace("HotkeyRecorder", (Keys)FreeVideoRecorder.Properties.Settings.Default.hotkey, OnHotkeyPressed);
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                Console.WriteLine($"HOTKEY ERROR 2: {ex2.ToString()}");
+                Console.WriteLine($"HOTKEY ERROR 2: {ex}");
             }
         }
 
@@ -372,7 +372,7 @@ namespace Screen_Recorder
                 e.Handled = true;
                 this.Close();
             }
-            catch (Exception ex1)
+            catch (Exception)
             {
             }
         }
@@ -409,7 +409,7 @@ namespace Screen_Recorder
                     File.Delete(recordingfile);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 Console.WriteLine();
             }
@@ -445,7 +445,7 @@ namespace Screen_Recorder
                 recording = true;
                 guid = Guid.NewGuid();
                 // Each recording gets a unique temp file name from a new Guid.
-                recordingfile = Path.Combine(Path.GetTempPath(), $"{guid.ToString()}.mp4");
+                recordingfile = Path.Combine(Path.GetTempPath(), $"{guid}.mp4");
                 recorder = new Screen_Capture.Classes.Recorder(new Screen_Capture.Classes.RecorderParams(recordingfile,
                     10, KnownFourCCs.Codecs.MotionJpeg, 100, getRegion(), 1));
             }
@@ -496,7 +496,7 @@ namespace Screen_Recorder
 
             try
             {
-                ProcessStatus.HandleStatus($"Disable Menu:");
+                ProcessStatus.HandleStatus("Disable Menu:");
                 if (this.InvokeRequired)
                 {
                     this.Invoke(new MethodInvoker(delegate {

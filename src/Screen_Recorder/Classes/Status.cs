@@ -1,7 +1,7 @@
 namespace Screen_Recorder.Classes
 {
     /// <summary>
-    /// Callback that receives selection status as text and returns nothing.
+    /// Callback that receives a status as text and returns nothing.
     /// </summary>
     public delegate void Status(string status);
 }
